@@ -57,24 +57,18 @@ public unsafe class ModelerIpcMTests
 	[Fact]
 	public void CloseAndDisposeTearTheLinkDownOnce ()
 	{
-		ModelerIpcM closed = new ModelerIpcM ();
-		Module1.enableModelerSyncIpc (true);
-		closed.Close ();
-		Assert.True (closed.GetIpc () == null);
-		Assert.True (Module1.g_mipc == null);
-		Assert.False (closed.IsServerEnabled ());
-		Assert.False (Module1.syncIpcEnabled);
-		closed.Close ();
-		closed.Dispose ();
-
-		ModelerIpcM disposed = new ModelerIpcM ();
-		Module1.enableModelerSyncIpc (true);
-		disposed.Dispose ();
-		Assert.True (disposed.GetIpc () == null);
-		Assert.True (Module1.g_mipc == null);
-		Assert.False (disposed.IsServerEnabled ());
-		Assert.False (Module1.syncIpcEnabled);
-		disposed.Dispose ();
+		foreach (Action<ModelerIpcM> teardown in new Action<ModelerIpcM>[] { link => link.Close (), link => link.Dispose () }) {
+			ModelerIpcM link = new ModelerIpcM ();
+			Module1.enableModelerSyncIpc (true);
+			teardown (link);
+			Assert.True (link.GetIpc () == null);
+			Assert.True (Module1.g_mipc == null);
+			Assert.False (link.IsServerEnabled ());
+			Assert.False (Module1.syncIpcEnabled);
+			teardown (link);
+			link.Close ();
+			link.Dispose ();
+		}
 	}
 
 	[Fact]
