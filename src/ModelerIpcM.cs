@@ -147,6 +147,11 @@ Module1.enableModelerSyncIpc (false);
 	}
 }
 
+	~ModelerIpcM ()
+{
+	Dispose (false);
+}
+
 	/// <summary>
 	/// SuppressFinalize follows Dispose(true), so disposal happens once. After that, Close is
 	/// harmless because ipc is null.
@@ -193,6 +198,11 @@ Module1.showhideModelerDialog ((HWND__ *) parent.ToPointer (), true, true);
 } else {
 		 FinalizeDialog();
 	}
+}
+
+	~VmOutDialogManager ()
+{
+	Dispose (false);
 }
 
 	public void Dispose()
@@ -264,6 +274,11 @@ this.modeler = created;
 	} else {
 		 FinalizeModeler();
 	}
+}
+
+	~ModelBuilder ()
+{
+	Dispose (false);
 }
 
 	public void Dispose()

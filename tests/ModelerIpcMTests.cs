@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Reflection;
+using System.Threading;
 using Xunit;
 
 // The tests share Module1's statics.
@@ -69,6 +70,19 @@ public unsafe class ModelerIpcMTests
 			link.Close ();
 			link.Dispose ();
 		}
+	}
+
+	[Fact]
+	public void DroppedLinkIsTornDownByTheCollector ()
+	{
+		// Made on another thread, so that no stack slot of this one keeps it alive.
+		Thread thread = new Thread (() => new ModelerIpcM ());
+		thread.Start ();
+		thread.Join ();
+		Assert.True (Module1.g_mipc != null);
+		GC.Collect ();
+		GC.WaitForPendingFinalizers ();
+		Assert.True (Module1.g_mipc == null);
 	}
 
 	[Fact]
