@@ -29,10 +29,10 @@ try {
 	// If allocation returned null, created stays null, so ipc and g_mipc both end up null without
 	// an exception.
 	if (memory != null) {
-		created = Module1.mp (memory, processId);
+		created = Module1.constructModelerIpc (memory, processId);
 	}
-	// Only reached when mp returned normally. Otherwise the finally block frees the uninitialised
-	// memory, which mp never owned.
+	// Only reached when constructModelerIpc returned normally. Otherwise the finally block frees the
+	// uninitialised memory, which constructModelerIpc never owned.
 	constructed = true;
 } finally {
 	if (!constructed) {
@@ -45,7 +45,7 @@ this.ipc = created;
 Module1.g_mipc = (IMessageSerializer *) created;
 }
      /// <summary>
-     /// Same as the process-id constructor, but calls the one-argument mp overload.
+     /// Same as the process-id constructor, but calls the one-argument constructModelerIpc overload.
      /// </summary>
      unsafe public  ModelerIpcM ()
 	     {    ModelerIpc * memory = (ModelerIpc *) Module1.@new (136UL);
@@ -53,7 +53,7 @@ ModelerIpc * created = null;
 bool constructed = false;
 try {
 	if (memory != null) {
-		created = Module1.mp (memory);
+		created = Module1.constructModelerIpc (memory);
 	}
 	constructed = true;
 } finally {
@@ -73,8 +73,8 @@ Module1.g_mipc = (IMessageSerializer *) created;
 {
 		ModelerIpc * current = this.ipc;
 		if (current != null) {
-			// mq runs before delete, so native teardown sees a live object.
-			Module1.mq (current);
+			// destructModelerIpc runs before delete, so native teardown sees a live object.
+			Module1.destructModelerIpc (current);
 			Module1.delete ((void *) current);
 			// Clearing the field makes a second Close, or a later Dispose, a no-op instead of a
 			// double delete.
@@ -91,7 +91,7 @@ Module1.g_mipc = (IMessageSerializer *) created;
 {
 		ModelerIpc * current = this.ipc;
 		if (current != null) {
-			Module1.mq (current);
+			Module1.destructModelerIpc (current);
 			Module1.delete ((void *) current);
 			this.ipc = null;
 			Module1.g_mipc = null;
@@ -110,18 +110,18 @@ Module1.g_mipc = (IMessageSerializer *) created;
 	/// </summary>
 	[return: MarshalAs(UnmanagedType.U1)]
 	 public  unsafe bool IsServerEnabled ()
-	     {    return Module1.mr (this.ipc);
+	     {    return Module1.isModelerServerEnabled (this.ipc);
 }
 	 public  unsafe void enabledisableSelfShutdown ([MarshalAs(UnmanagedType.U1)] bool bEnable)
-	     {       Module1.mt(ipc, bEnable);
+	     {       Module1.enableModelerSelfShutdown (this.ipc, bEnable);
     }
 
 	 /// <summary>
-	 /// 0xffffffff is passed as is to ms. The link object stays allocated, so Close or Dispose is
-	 /// still needed to free it.
+	 /// 0xffffffff is passed as is to closeModelerServer. The link object stays allocated, so Close
+	 /// or Dispose is still needed to free it.
 	 /// </summary>
 	 public  unsafe void CloseServer ()
-	     {    Module1.ms (this.ipc, 0xffffffff);
+	     {    Module1.closeModelerServer (this.ipc, 0xffffffff);
 // Sync IPC is disabled after the server is told to close, not before.
 Module1.enableModelerSyncIpc (false);
 }
@@ -136,7 +136,7 @@ Module1.enableModelerSyncIpc (false);
 {
 			ModelerIpc * current = this.ipc;
 			if (current != null) {
-				Module1.mq (current);
+				Module1.destructModelerIpc (current);
 				Module1.delete ((void *) current);
 				this.ipc = null;
 				Module1.g_mipc = null;
@@ -227,7 +227,7 @@ bool constructed = false;
 try {
 	if (memory != null) {
 		// The second argument is always null here.
-		created = Module1.me (memory, null);
+		created = Module1.constructModeler (memory, null);
 	}
 	constructed = true;
 } finally {
@@ -238,13 +238,13 @@ try {
 this.modeler = created;
 }
      /// <summary>
-     /// mf runs before delete. Clearing the field afterwards makes repeat calls no-ops.
+     /// destructModeler runs before delete. Clearing the field afterwards makes repeat calls no-ops.
      /// </summary>
      public  unsafe void Close ()
 	     {    {
 		CModeler * current = this.modeler;
 		if (current != null) {
-			Module1.mf (current);
+			Module1.destructModeler (current);
 			Module1.delete ((void *) current);
 			this.modeler = null;
 		}
@@ -254,7 +254,7 @@ this.modeler = created;
 {    {
 		CModeler * current = this.modeler;
 		if (current != null) {
-			Module1.mf (current);
+			Module1.destructModeler (current);
 			Module1.delete ((void *) current);
 			this.modeler = null;
 		}
@@ -266,7 +266,7 @@ this.modeler = created;
 		{
 			CModeler * current = this.modeler;
 			if (current != null) {
-				Module1.mf (current);
+				Module1.destructModeler (current);
 				Module1.delete ((void *) current);
 				this.modeler = null;
 			}

@@ -53,7 +53,7 @@ internal static unsafe class Module1
 		Marshal.FreeHGlobal ((IntPtr) memory);
 	}
 
-	internal static ModelerIpc * mp (ModelerIpc * self, uint processId)
+	internal static ModelerIpc * constructModelerIpc (ModelerIpc * self, uint processId)
 	{
 		// Throws ArgumentException when no process has that id.
 		Process.GetProcessById ((int) processId).Dispose ();
@@ -65,12 +65,12 @@ internal static unsafe class Module1
 		return self;
 	}
 
-	internal static ModelerIpc * mp (ModelerIpc * self)
+	internal static ModelerIpc * constructModelerIpc (ModelerIpc * self)
 	{
-		return mp (self, (uint) Process.GetCurrentProcess ().Id);
+		return constructModelerIpc (self, (uint) Process.GetCurrentProcess ().Id);
 	}
 
-	internal static bool mr (ModelerIpc * self)
+	internal static bool isModelerServerEnabled (ModelerIpc * self)
 	{
 		if (self == null) {
 			return false;
@@ -88,30 +88,30 @@ internal static unsafe class Module1
 		}
 	}
 
-	internal static void mt (ModelerIpc * self, bool enable)
+	internal static void enableModelerSelfShutdown (ModelerIpc * self, bool enable)
 	{
 		((Link *) self)->selfShutdown = enable;
 	}
 
-	internal static void ms (ModelerIpc * self, uint timeout)
+	internal static void closeModelerServer (ModelerIpc * self, uint timeout)
 	{
 		// Nothing to wait for here, so the timeout goes unused.
 		closedServers[((Link *) self)->processId] = true;
 	}
 
-	internal static void mq (ModelerIpc * self)
+	internal static void destructModelerIpc (ModelerIpc * self)
 	{
 		if (((Link *) self)->selfShutdown) {
-			ms (self, 0xffffffff);
+			closeModelerServer (self, 0xffffffff);
 		}
 	}
 
-	internal static CModeler * me (CModeler * self, ICadApi * cadApi)
+	internal static CModeler * constructModeler (CModeler * self, ICadApi * cadApi)
 	{
 		return self;
 	}
 
-	internal static void mf (CModeler * self)
+	internal static void destructModeler (CModeler * self)
 	{
 	}
 
