@@ -289,7 +289,7 @@ this.modeler = created;
 }
 
 
-namespace b
+namespace CrtImplementationDetails
 {
 /// <summary>
 /// Runs registered cleanup handlers when the AppDomain unloads or the process exits. As a Stack, it

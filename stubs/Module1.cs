@@ -34,7 +34,7 @@ internal static unsafe class Module1
 
 	static Module1 ()
 	{
-		b.ModuleUninitializer._ModuleUninitializer.AddHandler (new EventHandler (Module1.Uninitialize));
+		CrtImplementationDetails.ModuleUninitializer._ModuleUninitializer.AddHandler (new EventHandler (Module1.Uninitialize));
 	}
 
 	private static void Uninitialize (object source, EventArgs arguments)

@@ -113,8 +113,8 @@ public unsafe class ModelerIpcMTests
 	{
 		using (VmOutDialogManager dialog = new VmOutDialogManager ()) {
 			dialog.ShowDialog ((IntPtr) 0x1234);
-			typeof (b.ModuleUninitializer).GetMethod ("SingletonDomainUnload", BindingFlags.NonPublic | BindingFlags.Instance)
-				.Invoke (b.ModuleUninitializer._ModuleUninitializer, new object[] { null, EventArgs.Empty });
+			typeof (CrtImplementationDetails.ModuleUninitializer).GetMethod ("SingletonDomainUnload", BindingFlags.NonPublic | BindingFlags.Instance)
+				.Invoke (CrtImplementationDetails.ModuleUninitializer._ModuleUninitializer, new object[] { null, EventArgs.Empty });
 			Assert.False (Module1.dialogShown);
 			Assert.False (Module1.syncIpcEnabled);
 		}
