@@ -36,7 +36,7 @@ try {
 	constructed = true;
 } finally {
 	if (!constructed) {
-		Module1.delete ((void *) memory);
+		Module1.delete (memory);
 	}
 }
 this.ipc = created;
@@ -58,7 +58,7 @@ try {
 	constructed = true;
 } finally {
 	if (!constructed) {
-		Module1.delete ((void *) memory);
+		Module1.delete (memory);
 	}
 }
 this.ipc = created;
@@ -69,13 +69,13 @@ Module1.g_mipc = (IMessageSerializer *) created;
      /// after deletion.
      /// </summary>
      public  unsafe void Close ()
-	     {    global::Module1.enableModelerSyncIpc (false);
+	     {    Module1.enableModelerSyncIpc (false);
 {
 		ModelerIpc * current = this.ipc;
 		if (current != null) {
 			// destructModelerIpc runs before delete, so native teardown sees a live object.
 			Module1.destructModelerIpc (current);
-			Module1.delete ((void *) current);
+			Module1.delete (current);
 			// Clearing the field makes a second Close, or a later Dispose, a no-op instead of a
 			// double delete.
 			this.ipc = null;
@@ -87,12 +87,12 @@ Module1.g_mipc = (IMessageSerializer *) created;
 	/// Same teardown as Close. This is the path Dispose(false) takes.
 	/// </summary>
 	private  unsafe void FinalizeNative ()
-{    global::Module1.enableModelerSyncIpc (false);
+{    Module1.enableModelerSyncIpc (false);
 {
 		ModelerIpc * current = this.ipc;
 		if (current != null) {
 			Module1.destructModelerIpc (current);
-			Module1.delete ((void *) current);
+			Module1.delete (current);
 			this.ipc = null;
 			Module1.g_mipc = null;
 		}
@@ -131,13 +131,13 @@ Module1.enableModelerSyncIpc (false);
 	/// </summary>
 	[HandleProcessCorruptedStateExceptions()]
 	protected virtual  unsafe void Dispose ([MarshalAs(UnmanagedType.U1)] bool disposing)
-	     {    if ((disposing)) {
+	     {    if (disposing) {
 		Module1.enableModelerSyncIpc (false);
 {
 			ModelerIpc * current = this.ipc;
 			if (current != null) {
 				Module1.destructModelerIpc (current);
-				Module1.delete ((void *) current);
+				Module1.delete (current);
 				this.ipc = null;
 				Module1.g_mipc = null;
 			}
@@ -185,7 +185,7 @@ public class VmOutDialogManager : IDisposable
 {    Module1.showhideModelerDialog (null, false, false);
 }
 	 public  unsafe void ShowDialog (IntPtr parent)
-	     {    global::Module1.enableModelerSyncIpc (true);
+	     {    Module1.enableModelerSyncIpc (true);
 // parent is a window handle from the host, for example a Form's Handle. It must stay valid while
 // the dialog is shown.
 Module1.showhideModelerDialog ((HWND__ *) parent.ToPointer (), true, true);
@@ -193,7 +193,7 @@ Module1.showhideModelerDialog ((HWND__ *) parent.ToPointer (), true, true);
 
 	[HandleProcessCorruptedStateExceptions()]
 	protected virtual  unsafe void Dispose ([MarshalAs(UnmanagedType.U1)] bool disposing)
-	     {    if ((disposing)) {
+	     {    if (disposing) {
 		Module1.showhideModelerDialog (null, false, false);
 } else {
 		 FinalizeDialog();
@@ -232,7 +232,7 @@ try {
 	constructed = true;
 } finally {
 	if (!constructed) {
-		Module1.delete ((void *) memory);
+		Module1.delete (memory);
 	}
 }
 this.modeler = created;
@@ -245,7 +245,7 @@ this.modeler = created;
 		CModeler * current = this.modeler;
 		if (current != null) {
 			Module1.destructModeler (current);
-			Module1.delete ((void *) current);
+			Module1.delete (current);
 			this.modeler = null;
 		}
 	}
@@ -255,19 +255,19 @@ this.modeler = created;
 		CModeler * current = this.modeler;
 		if (current != null) {
 			Module1.destructModeler (current);
-			Module1.delete ((void *) current);
+			Module1.delete (current);
 			this.modeler = null;
 		}
 	}
 }
 	[HandleProcessCorruptedStateExceptions()]
 	protected virtual  unsafe void Dispose ([MarshalAs(UnmanagedType.U1)] bool disposing)
-	     {    if ((disposing)) {
+	     {    if (disposing) {
 		{
 			CModeler * current = this.modeler;
 			if (current != null) {
 				Module1.destructModeler (current);
-				Module1.delete ((void *) current);
+				Module1.delete (current);
 				this.modeler = null;
 			}
 		}
