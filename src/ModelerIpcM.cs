@@ -22,7 +22,7 @@ public class ModelerIpcM : IDisposable
      /// freed and the exception propagates.
      /// </summary>
      unsafe public  ModelerIpcM (uint processId)
-	     {    ModelerIpc * memory = (ModelerIpc *) Module1.@new (136UL);
+	     {    ModelerIpc * memory = (ModelerIpc *) Module1.@new ((ulong) sizeof (ModelerIpc));
 ModelerIpc * created = null;
 bool constructed = false;
 try {
@@ -48,7 +48,7 @@ Module1.g_mipc = (IMessageSerializer *) created;
      /// Same as the process-id constructor, but calls the one-argument constructModelerIpc overload.
      /// </summary>
      unsafe public  ModelerIpcM ()
-	     {    ModelerIpc * memory = (ModelerIpc *) Module1.@new (136UL);
+	     {    ModelerIpc * memory = (ModelerIpc *) Module1.@new ((ulong) sizeof (ModelerIpc));
 ModelerIpc * created = null;
 bool constructed = false;
 try {
@@ -221,7 +221,7 @@ public class ModelBuilder : IDisposable
      /// </summary>
      public unsafe CModeler * modeler;
      unsafe public  ModelBuilder ()
-	     {    CModeler * memory = (CModeler *) Module1.@new (424UL);
+	     {    CModeler * memory = (CModeler *) Module1.@new ((ulong) sizeof (CModeler));
 CModeler * created = null;
 bool constructed = false;
 try {
